@@ -1,4 +1,4 @@
-using UI = UnityEngine.UI;
+using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine;
 using System.Collections.Generic;
@@ -10,10 +10,10 @@ using UnityEngine.Events;
 /// </summary>
 public class SkinPanel : MonoBehaviour {
 
-    private UI.Button backBtn, adsBtn;
-    public UI.Image showImage;
-    public UI.Text conditionText;
-    private UI.Text adsText;
+    private Button backBtn, adsBtn;
+    public Image showImage;
+    public Text conditionText;
+    private Text adsText;
     private CanvasGroup canvasGroup;
     private Transform content;
     private Object inventory;
@@ -26,7 +26,7 @@ public class SkinPanel : MonoBehaviour {
 
     void Awake() {
         canvasGroup = GetComponent<CanvasGroup>();
-        backBtn = transform.Find("backBtn").GetComponent<UI.Button>();
+        backBtn = transform.Find("backBtn").GetComponent<Button>();
         backBtn.onClick.AddListener(() => {
             Manager.instance.PlayAudio("click");
             canvasGroup.DOFade(0, 0.15f).onComplete = () => {
@@ -36,13 +36,13 @@ public class SkinPanel : MonoBehaviour {
                 ResetTween();
             };
         });
-        showImage = transform.Find("showImage").GetComponent<UI.Image>();
-        conditionText = transform.Find("condition/Text").GetComponent<UI.Text>();
+        showImage = transform.Find("showImage").GetComponent<Image>();
+        conditionText = transform.Find("condition/Text").GetComponent<Text>();
         content = transform.Find("scrollView/content");
         inventory = Resources.Load("Prefab/inventory", typeof(Object));
-        adsBtn = transform.Find("adsBtn").GetComponent<UI.Button>();
+        adsBtn = transform.Find("adsBtn").GetComponent<Button>();
         adsBtn.onClick.AddListener(OnAdsClick);
-        adsText = adsBtn.transform.Find("Text").GetComponent<UI.Text>();
+        adsText = adsBtn.transform.Find("Text").GetComponent<Text>();
         // The countdown starts at load, so the ad button stays locked for the first 120 seconds.
         InvokeRepeating("AdsTime", 0, 1);
 
