@@ -289,10 +289,10 @@ public class UI : MonoBehaviour
 			btnBar.transform.DOScaleX(1.2f, 0.2f).SetEase(Ease.InQuad).onComplete = delegate {
 				btnBar.transform.DOScaleX(1, 0.1f).SetEase(Ease.OutQuart);
 			};
-			// The score is reset inside the fade callback, before StartLevel compares it with the
+			// The score is reset inside the fade callback, after StartLevel compares it with the
 			// best, so the dead run's score is recorded first.
-			score = 0;
 			StartLevel();
+			score = 0;
 			ShowInfo.ShowMsg("执行显示静态插屏order");
 			Manager.instance.yomob.ShowCp();
 		};

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,9 +10,12 @@ using Xunit;
 /// <summary>Starts the game as the example does, on a fresh engine and an empty save folder.</summary>
 static class Play
 {
+    static StringWriter output;
+
     public static void Scene(string scene, string savedPrefs = null)
     {
         Host.Reset();
+        Console.SetOut(output = new StringWriter());
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         if (savedPrefs != null)
         {
@@ -22,7 +26,37 @@ static class Play
         Host.Frame();
     }
 
-    public static Transform Canvas { get { return Object.FindObjectOfType<Canvas>().transform; } }
+    /// <summary>What the game wrote out so far (sounds, ads).</summary>
+    public static string Output { get { return output.ToString(); } }
+
+    public static Transform Canvas { get { return UnityEngine.Object.FindObjectOfType<Canvas>().transform; } }
 
     public static string Text(string path) { return Canvas.Find(path).GetComponent<Text>().text; }
+
+    public static bool Shown(string path) { return Canvas.Find(path).gameObject.activeInHierarchy; }
+
+    public static void Click(string path) { Assert.Null(Program.Click(path)); }
+
+    public static void Tap()
+    {
+        Host.Press();
+        Host.Frame();
+    }
+
+    public static Transform Layer(int i) { return Manager.instance.transform.GetChild(i); }
+
+    /// <summary>Piece 0, breakable in every layer type, lies under the ball at 0 degrees; at 90, piece 9, which no type breaks.</summary>
+    public const float Breakable = 0, Kill = 90;
+
+    public static void Turn(int layer, float angle) { Layer(layer).eulerAngles = new Vector3(0, angle, 0); }
+
+    /// <summary>Runs frames until the condition holds, at most the given seconds.</summary>
+    public static void Until(Func<bool> condition, float seconds = 5)
+    {
+        for (int i = 0; i < seconds * 60 && !condition(); i++)
+        {
+            Host.Frame();
+        }
+        Assert.True(condition());
+    }
 }

@@ -41,7 +41,7 @@ namespace UnityEngine
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         object v = f.GetValue(pair.Key);
-                        if (f.IsNotSerialized || v is Events.UnityEvent)
+                        if (f.IsDefined(typeof(NonSerializedAttribute)) || v is Events.UnityEvent)
                         {
                             continue;
                         }
