@@ -70,16 +70,21 @@ public class GameplayTests
     }
 
     /// <summary>Breaks the starter layer, rebounds off a wrong colour on layer 1, then dives onto it again.</summary>
-    static void Die()
+    internal static void Die()
     {
         Play.Turn(1, Play.Kill);
         Play.Tap();
         Play.Until(() => Ball.speed < 0);
         Assert.True(Ball.gameObject.activeSelf);
+        DiveOntoWrongColour();
+        Play.Until(() => Manager.instance.over);
+    }
+
+    internal static void DiveOntoWrongColour()
+    {
         Play.Until(() => Ball.speed > 0);
         Play.Turn(1, Play.Kill);
         Play.Tap();
-        Play.Until(() => Manager.instance.over);
     }
 
     [Fact]

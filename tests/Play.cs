@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,7 +44,12 @@ static class Play
         Host.Frame();
     }
 
-    public static Transform Layer(int i) { return Manager.instance.transform.GetChild(i); }
+    /// <summary>The newest layer at layer i's height.</summary>
+    public static Transform Layer(int i)
+    {
+        Transform m = Manager.instance.transform;
+        return Enumerable.Range(0, m.childCount).Select(m.GetChild).Last(t => Math.Abs(t.localPosition.y + i * Manager.unitGap) < 0.01f);
+    }
 
     /// <summary>Piece 0, breakable in every layer type, lies under the ball at 0 degrees; at 90, piece 9, which no type breaks.</summary>
     public const float Breakable = 0, Kill = 90;
