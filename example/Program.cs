@@ -101,7 +101,7 @@ public static class Program
         }
         string value = t.GetComponent<Text>() is Text text ? " \"" + text.text + "\""
             : t.GetComponent<Slider>() is Slider slider ? " " + slider.value.ToString("0.00", CultureInfo.InvariantCulture)
-            : t.GetComponent<Image>() is Image image && image.sprite != null ? " [" + image.sprite.name + "]" : "";
+            : t.GetComponent<Image>() is Image image && image.sprite != null ? " [" + image.sprite.name + (image.color.a < 1 ? ", faded" : "") + "]" : "";
         screen.AppendLine(path + value);
         for (int i = 0; i < t.childCount; i++)
         {
