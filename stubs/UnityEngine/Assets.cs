@@ -62,7 +62,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Prefs[key] = value.ToString(); }
         public static string GetString(string key) { return Prefs.TryGetValue(key, out string v) ? v : ""; }
         public static void SetString(string key, string value) { Prefs[key] = value; }
-        public static void DeleteAll() { Prefs.Clear(); }
         public static void Save() { System.IO.File.WriteAllLines(File, Prefs.Select(p => p.Key + "=" + p.Value)); }
     }
 }

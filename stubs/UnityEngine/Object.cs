@@ -17,7 +17,6 @@ namespace UnityEngine
         // As in Unity, a destroyed object compares equal to null.
         public static bool operator ==(Object a, Object b) { return ReferenceEquals(a, b) || (Gone(a) && Gone(b)); }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !Gone(o); }
         public override bool Equals(object o) { return o is Object u ? this == u : Gone(this) && o == null; }
         public override int GetHashCode() { return base.GetHashCode(); }
 
