@@ -62,6 +62,7 @@ public class LogoUI : MonoBehaviour
     private void ChangeScene()
     {
         //停止震动
+        StopAllCoroutines();
         for (int i = 0; i < tweenerArr.Length; i++)
         {
             tweenerArr[i].Kill();

@@ -249,9 +249,8 @@ public class Manager : MonoBehaviour
             string[] lineData = data[i].Split(',');
             LevelData l = new LevelData();
             l.angleType = sbyte.Parse(lineData[0]);
-            // float.Parse uses the current culture, so a comma-decimal locale misreads values like
-            // "1.5".
-            l.rotateSpeed = float.Parse(lineData[1]);
+            // Read with the invariant culture, so a comma-decimal locale reads "1.5" the same.
+            l.rotateSpeed = float.Parse(lineData[1], System.Globalization.CultureInfo.InvariantCulture);
             levelData[i - 1] = l;
         }
     }

@@ -67,6 +67,22 @@ public class StartTests
         Assert.False(Play.Canvas.Find("guide").gameObject.activeSelf);
     }
 
+    [Fact]
+    public void ACommaDecimalLocaleReadsTheLevelSpeedsTheSame()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        try
+        {
+            Play.Scene("game");
+            Assert.Equal(0.8f, Manager.instance.transform.GetChild(1).GetComponent<Unit>().speed);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
     static int Breakable(Transform unit)
     {
         return Enumerable.Range(0, unit.childCount).Count(i => unit.GetChild(i).GetChild(0).GetComponent<MeshRenderer>().material == Manager.instance.modelMaterials[0]);

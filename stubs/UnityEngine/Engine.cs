@@ -17,7 +17,7 @@ namespace UnityEngine
             public float next, rate;
         }
 
-        class Routine
+        internal class Routine
         {
             public MonoBehaviour owner;
             public IEnumerator body;
@@ -35,7 +35,7 @@ namespace UnityEngine
         internal static AsyncOperation loading;
         internal static int depth, frame;
         internal static bool mouseDown, mousePressed;
-        static List<Routine> routines = new List<Routine>();
+        internal static List<Routine> routines = new List<Routine>();
         static List<MonoBehaviour> woken = new List<MonoBehaviour>();
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
