@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Object = UnityEngine.Object;
 using System.Linq;
 using UnityEngine;
@@ -70,8 +71,8 @@ public class StartTests
     [Fact]
     public void ACommaDecimalLocaleReadsTheLevelSpeedsTheSame()
     {
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
         try
         {
             Play.Scene("game");
@@ -79,7 +80,7 @@ public class StartTests
         }
         finally
         {
-            System.Globalization.CultureInfo.CurrentCulture = culture;
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
